@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using DG.Tweening;
-using EduUtils.Audio;
 using EduUtils.Events;
 using EduUtils.GameUtil;
 using EduUtils.Visual;

@@ -1,0 +1,32 @@
+using System;
+using System.IO;
+using EduUtils.Interface;
+using UnityEngine;
+using Xunit;
+
+// The engine's world is static: tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Captures what the game prints and starts each test with an empty world, unpaid.</summary>
+public abstract class World : IDisposable
+{
+    readonly StringWriter output = new StringWriter();
+    readonly TextWriter console = Console.Out;
+
+    protected World()
+    {
+        Console.SetOut(output);
+        MainInterface.ownsGame = false;
+        Engine.Reset();
+    }
+
+    public void Dispose()
+    {
+        Console.SetOut(console);
+        MainInterface.ownsGame = false;
+    }
+
+    protected string Output => output.ToString();
+
+    protected static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
+}
