@@ -29,4 +29,14 @@ public abstract class World : IDisposable
     protected string Output => output.ToString();
 
     protected static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
+
+    protected static GameObject Named(string name) => GameObject.Find(name);
+
+    /// <summary>Lets the movie that die() chose play and checks which it was and that Interface follows.</summary>
+    protected void AssertMovieThenMenu(string movie)
+    {
+        Host.Wait(2);
+        Assert.Contains("movie " + movie, Output);
+        Assert.EndsWith("scene Interface", Output.TrimEnd());
+    }
 }

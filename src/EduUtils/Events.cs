@@ -11,6 +11,12 @@ namespace EduUtils.Events
     /// </summary>
     public abstract class MouseEventListener : MonoBehaviour
     {
+        void Awake()
+        {
+            // The processor that serves every listener is made with the first one.
+            _ = MouseEventProccessor.Instance;
+        }
+
         public abstract void Raise(MouseEventType type);
     }
 
