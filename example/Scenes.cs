@@ -19,6 +19,7 @@ public static partial class Scenes
         Engine.RegisterScene("Interface", Interface);
         Engine.RegisterScene("VideoPlayer", VideoPlayer);
         Engine.RegisterScene("cap1game1", ChristmasTree);
+        RegisterPart1();
     }
 
     // ---- building blocks ----
@@ -40,15 +41,23 @@ public static partial class Scenes
         return go;
     }
 
-    /// <summary>A sequence of image children (the first shown), with a collider when it is clicked.</summary>
-    public static ObjectSequence Seq(string name, Transform parent, float x, float y, string[] children, bool clickable = false)
+    /// <summary>A sequence of image children (child `shown` shown), with a collider when it is clicked.</summary>
+    public static ObjectSequence Seq(string name, Transform parent, float x, float y, string[] children, bool clickable = false, int shown = 0)
     {
         var go = Obj(name, parent, x, y);
         if (clickable) go.AddComponent<BoxCollider2D>();
-        foreach (string child in children) Image(child, go.transform).SetActive(child == children[0]);
+        return Sequence(go, children, shown);
+    }
+
+    static ObjectSequence Sequence(GameObject go, string[] children, int shown = 0)
+    {
+        for (int i = 0; i < children.Length; i++) Image(children[i], go.transform).SetActive(i == shown);
         return go.AddComponent<ObjectSequence>();
     }
 
+    /// <summary>Makes each child of a sequence itself a sequence of the given children.</summary>
+    public static ObjectSequence[] Nest(ObjectSequence outer, string[] children) =>
+        outer.transform.Cast<Transform>().Select(child => Sequence(child.gameObject, children)).ToArray();
 
     public static string[] Names(string prefix, int count) => Enumerable.Range(0, count).Select(i => prefix + i).ToArray();
 
@@ -63,6 +72,9 @@ public static partial class Scenes
         cam.AddComponent<EDUCam>();
     }
 
+    /// <summary>The hidden holder of the current game scene's prefabs.</summary>
+    static Transform prefabs;
+
     /// <summary>What every game scene holds: camera, three lives, the goodEffect prefab (under a hidden
     /// holder, out of play) and the close button; then the game's script.</summary>
     public static (T game, LifeHUD lives, ParticleSystemCleaner effect) Game<T>() where T : FendeTo_MainGameScript
@@ -70,9 +82,9 @@ public static partial class Scenes
         Camera();
         var lives = Obj("lives", null, -8, 4.5f).AddComponent<LifeHUD>();
         for (int i = 1; i <= 3; i++) Image("life" + i, lives.transform, (i - 1) * 0.6f, 0, 0.5f, 0.5f);
-        var prefabs = Obj("prefabs");
-        prefabs.SetActive(false);
-        var goodEffect = Obj("goodEffect", prefabs.transform);
+        prefabs = Obj("prefabs").transform;
+        prefabs.gameObject.SetActive(false);
+        var goodEffect = Obj("goodEffect", prefabs);
         goodEffect.AddComponent<ParticleSystem>().duration = 0.5f;
         var effect = goodEffect.AddComponent<ParticleSystemCleaner>();
         Image("close", null, 8.6f, 4.6f, 0.5f, 0.5f, true).AddComponent<FendeTo_GameCloseButton>();
