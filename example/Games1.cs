@@ -8,18 +8,6 @@ using UnityEngine;
 
 public static partial class Scenes
 {
-    static void RegisterPart1()
-    {
-        Engine.RegisterScene("cap1game2", FindCandy);
-        Engine.RegisterScene("cap2game1", PickupCandy);
-        Engine.RegisterScene("cap2game2", SantaClaus);
-        Engine.RegisterScene("cap3game1", FindTheWayForSanta);
-        Engine.RegisterScene("cap3game2", TraditionalItemsInBox);
-        Engine.RegisterScene("cap4game1", RomanianMap);
-        Engine.RegisterScene("cap4game2", CountWood);
-        Engine.RegisterScene("cap5game1", ColorizeByNumbers);
-    }
-
     static readonly string[] CandyKinds = { "lollipop", "candycane", "chocolate", "gum" };
 
     /// <summary>Boot candies above, one of them hidden each round; the same kinds on the table below.</summary>

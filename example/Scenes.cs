@@ -18,8 +18,9 @@ public static partial class Scenes
     {
         Engine.RegisterScene("Interface", Interface);
         Engine.RegisterScene("VideoPlayer", VideoPlayer);
-        Engine.RegisterScene("cap1game1", ChristmasTree);
-        RegisterPart1();
+        Action[] games = { ChristmasTree, FindCandy, PickupCandy, SantaClaus, FindTheWayForSanta, TraditionalItemsInBox, RomanianMap, CountWood,
+            ColorizeByNumbers, ShapeRectangleCount, RearrangeItems, MatchTicket, Driving, JobVehicles, FindBigVehicles, MatchTheVehicles };
+        for (int i = 0; i < games.Length; i++) Engine.RegisterScene(GameScenes[i], games[i]);
     }
 
     // ---- building blocks ----
