@@ -18,6 +18,7 @@ public static partial class Scenes
     {
         Engine.RegisterScene("Interface", Interface);
         Engine.RegisterScene("VideoPlayer", VideoPlayer);
+        Engine.RegisterScene("Book", Book);
         Action[] games = { ChristmasTree, FindCandy, PickupCandy, SantaClaus, FindTheWayForSanta, TraditionalItemsInBox, RomanianMap, CountWood,
             ColorizeByNumbers, ShapeRectangleCount, RearrangeItems, MatchTicket, Driving, JobVehicles, FindBigVehicles, MatchTheVehicles };
         for (int i = 0; i < games.Length; i++) Engine.RegisterScene(GameScenes[i], games[i]);
