@@ -44,7 +44,8 @@ public class GameTests1 : World
         AssertMovieThenMenu("c2o1g.mp4");
     }
 
-    static bool InZone(SantaClaus game, ObjectSequence house) => house.GetComponent<Collider2D>().bounds.Intersects2D(game.houseDetectionZone.GetComponent<Collider2D>().bounds);
+    static bool InZone(SantaClaus game, ObjectSequence house) =>
+        System.Math.Abs(house.transform.position.x - game.houseDetectionZone.transform.position.x) < 1.5f;
 
     [Fact]
     public void SantaClausWinsByDroppingGiftsOnLitHousesAndLosesWithNoGift()

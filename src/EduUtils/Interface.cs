@@ -33,22 +33,10 @@ namespace EduUtils.Interface
 
         public string movieFile;
         public string levelAfterMovie;
-        public string levelToReturn;
-        public bool[] flags;
-        public MovieType movieType;
-        public bool lastFlag;
 
         public static MovieConfig Create(string movieFile, string levelAfterMovie, string levelToReturn, bool flag1, bool flag2, bool flag3, bool flag4, bool flag5, MovieType movieType, bool lastFlag)
         {
-            latest = new MovieConfig
-            {
-                movieFile = movieFile,
-                levelAfterMovie = levelAfterMovie,
-                levelToReturn = levelToReturn,
-                flags = new[] { flag1, flag2, flag3, flag4, flag5 },
-                movieType = movieType,
-                lastFlag = lastFlag
-            };
+            latest = new MovieConfig { movieFile = movieFile, levelAfterMovie = levelAfterMovie };
             return latest;
         }
     }
@@ -120,13 +108,11 @@ namespace EduUtils.Interface.Events
 
         public readonly EventType eventType;
         public readonly NavigationTargetType targetType;
-        public readonly string target;
 
         public NavigationEventParams(EventType eventType, NavigationTargetType targetType, string target)
         {
             this.eventType = eventType;
             this.targetType = targetType;
-            this.target = target;
         }
     }
 

@@ -11,13 +11,11 @@ namespace EduUtils.Sound
 
     public class SoundClip
     {
-        public readonly string type;
         internal readonly AudioSource source;
 
-        internal SoundClip(AudioSource source, string type)
+        internal SoundClip(AudioSource source)
         {
             this.source = source;
-            this.type = type;
         }
 
         public void Play()
@@ -68,7 +66,7 @@ namespace EduUtils.Sound
         {
             AudioSource source = holder.AddComponent<AudioSource>();
             source.clip = clip;
-            SoundClip soundClip = new SoundClip(source, type);
+            SoundClip soundClip = new SoundClip(source);
             clips.Add(soundClip);
             return soundClip;
         }

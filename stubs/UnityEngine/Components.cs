@@ -29,7 +29,6 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
         public float pixelsPerUnit { get; private set; }
         public Bounds bounds => new Bounds(Vector3.zero, new Vector3(rect.width, rect.height) / pixelsPerUnit);
@@ -41,7 +40,7 @@ namespace UnityEngine
                 Debug.LogError("Could not create sprite: the rectangle lies outside the texture");
                 return null;
             }
-            return new Sprite { texture = texture, rect = rect, pixelsPerUnit = pixelsPerUnit, name = texture.name };
+            return new Sprite { rect = rect, pixelsPerUnit = pixelsPerUnit, name = texture.name };
         }
     }
 
@@ -52,8 +51,7 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        public Shader shader { get; }
-        public Material(Shader shader) { this.shader = shader; name = shader.name; }
+        public Material(Shader shader) { name = shader.name; }
     }
 
     public class SpriteRenderer : Component
