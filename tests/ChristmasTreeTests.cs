@@ -20,7 +20,7 @@ public class ChristmasTreeTests : World
             Host.Click("ok");
             Host.Wait(1.5f);
         }
-        Assert.Equal(3, game.lifeHUD.transform.Cast<Transform>().Count(l => l.gameObject.activeSelf));
+        Assert.Equal(3, Lives(game.lifeHUD));
         AssertMovieThenMenu("c1o1g.mp4");
     }
 
@@ -33,7 +33,7 @@ public class ChristmasTreeTests : World
         for (int life = 2; life >= 0; life--)
         {
             Host.Click("ok");
-            Assert.Equal(life, game.lifeHUD.transform.Cast<Transform>().Count(l => l.gameObject.activeSelf));
+            Assert.Equal(life, Lives(game.lifeHUD));
             Host.Wait(0.1f);
             Host.Click("ball");
             Host.Wait(0.6f);

@@ -65,7 +65,7 @@ public class GameTests1 : World
             Host.Frames(1);
         }
         Assert.Equal(game.obstacles.Count(h => h.CurrentChildIndex == 1), gifts);
-        Assert.Equal(3, game.lifeHUD.transform.Cast<Transform>().Count(l => l.gameObject.activeSelf));
+        Assert.Equal(3, Lives(game.lifeHUD));
         AssertMovieThenMenu("c2o2g.mp4");
 
         Host.Start("cap2game2");

@@ -89,13 +89,13 @@ public class GameTests2 : World
     public void DrivingCostsOneLifeAtMostPerLight()
     {
         Host.Start("cap7game1");
-        var lives = Find<Driving>().lifeHUD.transform;
+        var lives = Find<Driving>().lifeHUD;
         for (int light = 0; light < 3; light++)
         {
             int shown = StoppedLight();
             Host.Click(shown == 2 ? "red" : "green");
             Host.Click(shown == 2 ? "red" : "green");
-            Assert.Equal(2 - light, lives.Cast<Transform>().Count(l => l.gameObject.activeSelf));
+            Assert.Equal(2 - light, Lives(lives));
             if (light < 2) ClickRightSign(shown);
         }
         AssertMovieThenMenu("c7o1b.mp4");

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using EduUtils.Interface;
 using UnityEngine;
 using Xunit;
@@ -31,6 +32,8 @@ public abstract class World : IDisposable
     protected static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
 
     protected static GameObject Named(string name) => GameObject.Find(name);
+
+    protected static int Lives(Component hud) => hud.transform.Cast<Transform>().Count(life => life.gameObject.activeSelf);
 
     /// <summary>Lets the movie that die() chose play and checks which it was and that Interface follows.</summary>
     protected void AssertMovieThenMenu(string movie)
