@@ -29,11 +29,8 @@ namespace UnityEngine
         public static T[] FindObjectsOfType<T>() where T : Object => Engine.AllComponents().OfType<T>().ToArray();
 
         public static T Instantiate<T>(T original) where T : Object => Engine.Instantiate(original, null);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            T copy = Engine.Instantiate(original, root => { root.transform.position = position; root.transform.rotation = rotation; });
-            return copy;
-        }
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
+            Engine.Instantiate(original, root => { root.transform.position = position; root.transform.rotation = rotation; });
 
         internal Object Clone() => (Object)MemberwiseClone();
     }
@@ -91,6 +88,7 @@ namespace UnityEngine
 
     public class Component : Object
     {
+        internal bool awoken;
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
         public string tag { get => gameObject.tag; set => gameObject.tag = value; }
@@ -123,7 +121,7 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        internal bool awoken, started;
+        internal bool started;
         internal List<Coroutine> coroutines = new List<Coroutine>();
 
         public Coroutine StartCoroutine(IEnumerator routine)
