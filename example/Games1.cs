@@ -92,7 +92,8 @@ public static partial class Scenes
             .Append(Path("path" + a + "-end", from.transform.position, g.roadEndTransform.position)).ToArray() }).ToArray();
     }
 
-    /// <summary>Four items, each good or bad, each side a sequence of kinds; nine places in the box.</summary>
+    /// <summary>Four items, each good or bad, each side a sequence of kinds whose pictures are clicked;
+    /// nine places in the box.</summary>
     static void TraditionalItemsInBox()
     {
         var (g, lives, effect) = Game<TraditionalItemsInBox>();
@@ -106,9 +107,11 @@ public static partial class Scenes
         g.goodOrBadItems = new MultiDimensionalSpriteArray[4];
         for (int i = 0; i < 4; i++)
         {
-            var item = g.items[i] = Seq("item" + i, null, -5 + i * 3.3f, 1.5f, new string[0], true);
+            var item = g.items[i] = Seq("item" + i, null, -5 + i * 3.3f, 1.5f, new string[0]);
             g.goodOrBadItems[i] = new MultiDimensionalSpriteArray { elements = new[] {
                 Seq("good", item.transform, 0, 0, good), Seq("bad", item.transform, 0, 0, bad) } };
+            foreach (var side in g.goodOrBadItems[i].elements)
+                foreach (Transform picture in side.transform) picture.gameObject.AddComponent<BoxCollider2D>();
             g.goodOrBadItems[i][1].gameObject.SetActive(false);
             item.gameObject.AddComponent<TraditionalItemController>().thisSequence = item;
         }
@@ -134,6 +137,7 @@ public static partial class Scenes
             var zone = g.mapColoredMapZones[i] = Image("zone" + i, null, -3 + (i % 4) * 2.5f, 2 - (i / 4) * 3, 2, 2, true).AddComponent<ColoredMapZones>();
             zone.mapColorsEnum = (MapColorsEnum)(i * 3 % 7);
             zone.coloredSprite = Sprite.Create(new Texture2D(200, 200), new Rect(0, 0, 200, 200), new Vector2(0.5f, 0.5f));
+            zone.coloredSprite.name = "coloured";
             g.mapForms[i] = Seq("mapForm", zone.transform, 0, 0, forms);
         }
         g.mapColors = g.mapColoredMapZones.Select(z => z.gameObject).ToArray();
@@ -167,7 +171,7 @@ public static partial class Scenes
         string[] colours = { "red", "yellow", "green", "blue" }, numbers = { "1", "2", "3", "4" };
         g.coloredCircles = Enumerable.Range(1, 4).Select(n => Seq("circle" + n, null, -7, 4 - n * 1.5f, colours, true)).ToArray();
         g.coloredCirclesChecked = Enumerable.Range(1, 4).Select(n => Image("check" + n, null, -6, 4 - n * 1.5f, 0.5f, 0.5f)).ToArray();
-        foreach (var check in g.coloredCirclesChecked) check.SetActive(false);
+        foreach (var check in g.coloredCirclesChecked) { check.tag = "Mark"; check.SetActive(false); }
         var shapes = new Dictionary<string, ColorsEnum[]> {
             ["house"] = new[] { ColorsEnum.RED, ColorsEnum.BLUE, ColorsEnum.GREEN },
             ["tree"] = new[] { ColorsEnum.GREEN, ColorsEnum.YELLOW, ColorsEnum.RED } };
@@ -182,6 +186,7 @@ public static partial class Scenes
                 var part = Image(shape.Key + (i + 1), g.form.transform.GetChild(f), -3 + i * 3, 0, 2, 2, true).AddComponent<ColoredForm>();
                 part.colorsEnum = colour;
                 part.coloredSprite = Sprite.Create(new Texture2D(200, 200), new Rect(0, 0, 200, 200), new Vector2(0.5f, 0.5f));
+                part.coloredSprite.name = "coloured";
                 return part;
             }).ToArray();
             g.formColors[f] = new MultiDimensionalColoredFormArray { elements = parts };

@@ -38,7 +38,7 @@ public static partial class Scenes
     }
 
     /// <summary>Two top tickets (one hidden behind the question), bottom tickets to choose from; each ticket
-    /// kind is a sequence of parts, and the part shown in the top tickets is the hidden one.</summary>
+    /// kind is a sequence of parts; top0 shows the stub and top1 the stamp, the two halves of one ticket.</summary>
     static void MatchTicket()
     {
         var (g, lives, effect) = Game<MatchTicket>();
@@ -49,7 +49,7 @@ public static partial class Scenes
         ObjectSequence Ticket(string name, float x, float y)
         {
             var ticket = Seq(name, null, x, y, kinds, true);
-            foreach (var part in Nest(ticket, parts)) if (name.StartsWith("top")) part.setCurrentChildIndex(1);
+            foreach (var part in Nest(ticket, parts)) if (name == "top1") part.setCurrentChildIndex(1);
             return ticket;
         }
         g.topTickets = new[] { Ticket("top0", -2, 2.5f), Ticket("top1", 2, 2.5f) };

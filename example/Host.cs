@@ -3,6 +3,7 @@
 using System;
 using System.Globalization;
 using System.Linq;
+using EduUtils.Visual;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -89,15 +90,17 @@ public static class Host
         Frames(1);
     }
 
-    /// <summary>Prints the scene and each active object that can be clicked, with what it shows.</summary>
+    /// <summary>Prints the scene and each active object that can be clicked or that the scene tags "Mark"
+    /// (a buy box, a selection mark), with what it shows: grey, its sprite's name if it has one, its shown children.</summary>
     public static void Look()
     {
         Console.WriteLine("in " + SceneManager.GetActiveScene().name + ":");
         foreach (var go in UnityEngine.Object.FindObjectsOfType<Component>()
-            .Where(c => c is Collider2D || c is Button).Select(c => c.gameObject).Distinct())
+            .Where(c => c is Collider2D || c is Button || c.tag == "Mark").Select(c => c.gameObject).Distinct())
         {
-            string shows = Shown(go.transform);
-            Console.WriteLine("  " + go.name + " at " + (Vector2)go.transform.position + (shows == "" ? "" : " shows " + shows));
+            string shows = Shown(go.transform), sprite = go.GetComponent<SpriteRenderer>()?.sprite?.name;
+            Console.WriteLine("  " + go.name + " at " + (Vector2)go.transform.position + (go.GetComponent<EDUGrayscale>() != null ? " grey" : "")
+                + (string.IsNullOrEmpty(sprite) ? "" : " " + sprite) + (shows == "" ? "" : " shows " + shows));
         }
     }
 

@@ -100,6 +100,7 @@ public static partial class Scenes
         Camera();
         var main = Obj("MainInterface").AddComponent<MainInterface>();
         main.buyBox = Image("buyBox", main.transform, 0, 0, 6, 4);
+        main.buyBox.tag = "Mark";
         main.buyBox.SetActive(false);
         var buttons = GameScenes.Select((scene, i) =>
         {

@@ -98,8 +98,14 @@ public class GameTests1 : World
             Host.Wait(1.1f);
             foreach (var item in game.items.Where(i => i.CurrentChildIndex == 0).ToList())
             {
+                var picture = item.CurrentChild.GetComponent<ObjectSequence>().CurrentChild.transform;
                 Host.Click(item.name);
                 Host.Wait(0.6f);
+                // The emptied place answers nothing: the boxed picture stays where it is.
+                Vector3 boxed = picture.position;
+                Host.Click(item.name);
+                Host.Wait(0.6f);
+                Assert.Equal(boxed, picture.position);
             }
             Host.Wait(1.1f);
         }

@@ -45,7 +45,8 @@ namespace EduUtils.Events
     }
 
     /// <summary>
-    /// Finds the listening object under the mouse each frame and raises its mouse events.
+    /// Finds the listening object under the mouse each frame (the hit object or its nearest listening parent)
+    /// and raises its mouse events.
     /// </summary>
     public class MouseEventProccessor : MonoBehaviour
     {
@@ -77,8 +78,8 @@ namespace EduUtils.Events
             if (cam != null)
             {
                 Vector3 world = cam.ScreenToWorldPoint(Input.mousePosition);
-                hit = Physics2D.OverlapPointAll(world).Select(c => c.gameObject)
-                    .FirstOrDefault(go => go.GetComponent<MouseEventListener>() != null);
+                hit = Physics2D.OverlapPointAll(world).Select(c => ListenerAbove(c.transform))
+                    .FirstOrDefault(go => go != null);
             }
 
             if (captureMouseMouveEvents && hit != overObject)
@@ -112,6 +113,18 @@ namespace EduUtils.Events
                 }
                 downObject = null;
             }
+        }
+
+        /// <summary>
+        /// The nearest object from the hit one up through its parents that listens, as for a click on a child.
+        /// </summary>
+        private static GameObject ListenerAbove(Transform hit)
+        {
+            while (hit != null && hit.GetComponent<MouseEventListener>() == null)
+            {
+                hit = hit.parent;
+            }
+            return hit != null ? hit.gameObject : null;
         }
 
         private static void Raise(GameObject target, MouseEventType type)
