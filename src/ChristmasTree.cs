@@ -121,7 +121,7 @@ public class ChristmasTree : FendeTo_MainGameScript {
     {
         if (type == MouseEventType.CLICK)
         {
-            if (canClick && ballsMovedToTree < numberOnPaper.children.Length)
+            if (canClick && ballsMovedToTree < numberOnPaper.children.Length && ballsOnTreeList.Count + temporaryBallsOnTreeList.Count < ballsOnTree.Length)
             {
                 canClick = false;
                     _clickFXSoundclip.Play();

@@ -65,7 +65,7 @@ public class InterfaceController : MonoBehaviour
             if (button.name.StartsWith("cap"))
             {
                 button.DOScale(1.1f, 0.5f).From(1).SetEase(_easeType).SetDelay(index * 0.05f);
-                button.DOScale(1, 0.5f).SetDelay(index * 0.05f * 2).SetEase(Ease.InOutBack); // get it back to original scale after delay.
+                button.DOScale(1, 0.5f).SetDelay(index * 0.05f + 0.5f).SetEase(Ease.InOutBack); // get it back to original scale after delay.
                 index++;
             }
         }

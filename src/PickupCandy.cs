@@ -160,7 +160,7 @@ public class PickupCandy : FendeTo_MainGameScript {
     {
         for (int i = 0; i < candies.Length; i++)
         {
-            if (candies[i].CurrentChildIndex != currentCrateIndex)
+            if (candies[i].CurrentChildIndex != currentCrateIndex && System.Array.FindAll(candies, c => c.CurrentChildIndex == candies[i].CurrentChildIndex).Length > 1)
             {
                 return i;
             }

@@ -115,6 +115,7 @@ public class RomanianMap : FendeTo_MainGameScript
 		} else {
 			this._clickFXSoundclip.Play();
 			selectedLeftFormIndex = targetIndex;
+			alreadyClicked = new List<GameObject>();
 			Debug.Log("selectedLeftFormIndex: " + selectedLeftFormIndex);
 			GameObject toEnable = target.CurrentChild.transform.GetChild(0).gameObject;
 			selectedLeftForm = toEnable;

@@ -102,6 +102,7 @@ public class TraditionalItemsInBox : FendeTo_MainGameScript
 		int targetIndex = Array.IndexOf(items, target);
 		if (targetIndex != currentBadItemPositionIndex) {
 			canClick = false;
+			alreadyClicked.Add(target);
 			Debug.Log("Good click!");
 			_goodFXSoundclip.Play();
 			Instantiate(goodEffect, target.transform.position, Quaternion.identity);
@@ -140,7 +141,7 @@ public class TraditionalItemsInBox : FendeTo_MainGameScript
 		if (goodItemsMoved >= 3)
 			RoundDone();
 		else {
-			alreadyClicked = new List<ObjectSequence>();
+			alreadyClicked.Remove(items[currentBadItemPositionIndex]);
 			canClick = true;
 		}
 	}

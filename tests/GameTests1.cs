@@ -119,6 +119,12 @@ public class GameTests1 : World
         var game = Find<RomanianMap>();
         for (int i = 0; i < game.mapForms.Length; i++)
         {
+            if (i == game.mapForms.Length - 1)
+            {
+                // A zone clicked with a wrong form takes the right one afterwards, even as the last zone.
+                Host.Click(game.leftForms.First(l => l.CurrentChildIndex != game.mapForms[i].CurrentChildIndex).name);
+                Host.Click(game.mapColors[i].name);
+            }
             Host.Click(game.leftForms.First(l => l.CurrentChildIndex == game.mapForms[i].CurrentChildIndex).name);
             Host.Click(game.mapColors[i].name);
             Host.Wait(0.6f);
