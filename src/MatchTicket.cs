@@ -144,7 +144,7 @@ public class MatchTicket : FendeTo_MainGameScript
 
         // the hidden has same index of visibleticket.
         topTickets[hiddenTopTicketIndex].setCurrentChildIndex(currentTopChildrenIndex);
-        hiddenTopTicketPartIndex = (int)topTickets[hiddenTopTicketIndex].CurrentChild.GetComponent<ObjectSequence>().CurrentChildIndex;
+        hiddenTopTicketPartIndex = topTickets[hiddenTopTicketIndex].CurrentChild.GetComponent<ObjectSequence>().CurrentChildIndex;
         topTickets[hiddenTopTicketIndex].gameObject.SetActive(false);
         
         // move the question panel to the hidden part of the top ticket

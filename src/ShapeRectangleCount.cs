@@ -118,7 +118,7 @@ public class ShapeRectangleCount : FendeTo_MainGameScript
 		}
 		_shape = Instantiate(_shapePrefab);
 		_shape.setCurrentChildIndex(_sequence[_sequenceIndex]);
-		_rectanglesCount = GetRectanglesCount((int)_shape.CurrentChildIndex);
+		_rectanglesCount = GetRectanglesCount(_shape.CurrentChildIndex);
 		_canClick = true;
 		foreach (var item in _answerButtons) {
 			if (!item.activeSelf) {

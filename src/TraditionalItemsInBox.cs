@@ -107,12 +107,12 @@ public class TraditionalItemsInBox : FendeTo_MainGameScript
 			_goodFXSoundclip.Play();
 			Instantiate(goodEffect, target.transform.position, Quaternion.identity);
 			var goodOrBadChildIndex = target.CurrentChildIndex;
-			Transform goodItemTransform = goodOrBadItems[targetIndex][(int)goodOrBadChildIndex].CurrentChild.transform;
+			Transform goodItemTransform = goodOrBadItems[targetIndex][goodOrBadChildIndex].CurrentChild.transform;
 			goodItemTransform.parent = null;
 			itemsAlreadyInBox.Add(goodItemTransform);
 			var goodItemRenderer = goodItemTransform.gameObject.GetComponent<SpriteRenderer>();
 			var orderInLayer = (positionInBoxIndex >= 6) ? positionInBoxIndex : layerOrder--;
-			if (goodOrBadItems[targetIndex][(int)goodOrBadChildIndex].CurrentChildIndex == 0)
+			if (goodOrBadItems[targetIndex][goodOrBadChildIndex].CurrentChildIndex == 0)
 				orderInLayer--;
 			goodItemRenderer.sortingOrder = orderInLayer;
 			goodItemRenderer.sortingLayerName = "foreground4";
