@@ -188,8 +188,7 @@ public class ChristmasTree : FendeTo_MainGameScript {
                 }
                 else
                 {
-                    int lives = lifeHUD.decreaseLifes();
-                    if (lives <= 0)
+                    if (lifeHUD.decreaseLifes() <= 0)
                     {
                         canClick = false;
                         Debug.Log("END GAME BAD!");

@@ -53,8 +53,7 @@ public class ClickablePageArea : MonoBehaviour {
 	    var collider = gameObject.AddComponent<BoxCollider2D>();
 
 	    // Size comes from the renderer bounds so the clickable box matches the drawn area.
-	    var size = _areaRenderer.bounds.size;
-	    collider.size = size;
+	    collider.size = _areaRenderer.bounds.size;
     }
     
     void OnBookAreaClick(GameObject target, EduUtils.Events.MouseEventType type) {

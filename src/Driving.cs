@@ -100,7 +100,7 @@ public class Driving : FendeTo_MainGameScript
 			if (signIndex == 0)
 			{
 				canSignClick = false;
-				GameObject effect = Instantiate(goodEffect.gameObject, target.transform.position, Quaternion.identity);
+				Instantiate(goodEffect.gameObject, target.transform.position, Quaternion.identity);
 				_goodFXSoundclip.Play();
 				
 				Debug.Log("Good click!");
@@ -121,7 +121,7 @@ public class Driving : FendeTo_MainGameScript
 			if (signIndex == 1)
 			{
 				canSignClick = false;
-				GameObject effect = Instantiate(goodEffect.gameObject, target.transform.position, Quaternion.identity);
+				Instantiate(goodEffect.gameObject, target.transform.position, Quaternion.identity);
 				_goodFXSoundclip.Play();
 				
 				Debug.Log("Good click!");

@@ -87,8 +87,7 @@ public class FendeTo_CapButton : MonoBehaviour
         else
         {
             // open intro
-            MovieConfig.MovieType mt = MovieConfig.MovieType.NORMAL;
-            MovieConfig.Create("intro.mp4", "Interface", "Interface", true, true, false, false, false, mt, false);
+            MovieConfig.Create("intro.mp4", "Interface", "Interface", true, true, false, false, false, MovieConfig.MovieType.NORMAL, false);
 
             NavigationEventSystem.getInstance().
                 dispatchNavivigationStartEvent(new NavigationEventParams(NavigationEventParams.EventType.START, NavigationEventParams.NavigationTargetType.MOVIE, ""));

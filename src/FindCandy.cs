@@ -145,8 +145,7 @@ public class FindCandy : FendeTo_MainGameScript {
                 }
                 else
                 {
-                    int lives = lifeHUD.decreaseLifes();
-                    if (lives <= 0)
+                    if (lifeHUD.decreaseLifes() <= 0)
                     {
                         canClick = false;
                         Debug.Log("END GAME BAD!");

@@ -193,8 +193,7 @@ public class PickupCandy : FendeTo_MainGameScript {
                 }
                 else
                 {
-                    int lives = lifeHUD.decreaseLifes();
-                    if (lives <= 0)
+                    if (lifeHUD.decreaseLifes() <= 0)
                     {
                         Debug.Log("END GAME BAD!");
                         canClick = false;

@@ -117,8 +117,7 @@ public class RomanianMap : FendeTo_MainGameScript
 			selectedLeftFormIndex = targetIndex;
 			alreadyClicked = new List<GameObject>();
 			Debug.Log("selectedLeftFormIndex: " + selectedLeftFormIndex);
-			GameObject toEnable = target.CurrentChild.transform.GetChild(0).gameObject;
-			selectedLeftForm = toEnable;
+			selectedLeftForm = target.CurrentChild.transform.GetChild(0).gameObject;
 			selectedLeftForm.SetActive(true);
 		}
 	}

@@ -206,7 +206,7 @@ public class SantaClaus : FendeTo_MainGameScript
                             _goodFXSoundclip.Play();
                             Vector3 pos = currentHouseOnScreen.transform.position;
                             pos.y = -2.5f;
-                            ParticleSystemCleaner particle = Instantiate(goodEffect, pos, Quaternion.identity);
+                            Instantiate(goodEffect, pos, Quaternion.identity);
                             
                             Destroy(gift.gameObject);
                             //Animasyon basarili

@@ -46,9 +46,7 @@ public class ShapeRectangleCount : FendeTo_MainGameScript
 			new Randomizer(5, 9, false),
 			new Randomizer(10, 12, false),
 		};
-		int[] randomSequence = GetRandomSequence();
-		List<int> rnd = new List<int>(randomSequence);
-		_sequence = rnd.OrderBy(x => UnityEngine.Random.value).ToArray();
+		_sequence = GetRandomSequence().OrderBy(x => UnityEngine.Random.value).ToArray();
 		_toAsk = _sequence.Length;
 
 		PutQ();
