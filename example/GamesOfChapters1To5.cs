@@ -1,4 +1,4 @@
-// Scene builders of the games of chapters 1 to 5 (first part): the objects each script's fields need,
+// Scene builders of the games of chapters 1 to 5: the objects each script's fields need,
 // named so that `look` and `click NAME` can play them.
 using System.Collections.Generic;
 using System.Linq;

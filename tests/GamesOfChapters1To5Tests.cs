@@ -4,8 +4,8 @@ using EduUtils.Visual;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Each game of the first part played right to its win movie, through the example's scenes.</summary>
-public class GameTests1 : World
+/// <summary>Each game of chapters 1 to 5 played right to its win movie, through the example's scenes.</summary>
+public class GamesOfChapters1To5Tests : World
 {
     static ObjectSequence Showing(ObjectSequence[] among, int index) => among.First(s => s.gameObject.activeSelf && s.CurrentChildIndex == index);
 

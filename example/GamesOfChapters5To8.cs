@@ -1,4 +1,4 @@
-// Scene builders of the games of chapters 5 to 8 (second part): the objects each script's fields need,
+// Scene builders of the games of chapters 5 to 8: the objects each script's fields need,
 // named so that `look` and `click NAME` can play them.
 using System.Linq;
 using DG.Tweening;

@@ -4,8 +4,8 @@ using EduUtils.Visual;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Each game of the second part played right to its win movie, through the example's scenes.</summary>
-public class GameTests2 : World
+/// <summary>Each game of chapters 5 to 8 played right to its win movie, through the example's scenes.</summary>
+public class GamesOfChapters5To8Tests : World
 {
     [Fact]
     public void ShapeRectangleCountWinsByCountingEachShapesRectangles()
