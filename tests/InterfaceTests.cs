@@ -24,15 +24,15 @@ public class InterfaceTests : World
         Host.Hover("cap1game2");
         Host.Wait(0.5f);
         Assert.Same(chapter, Named("highlight").transform.parent);
-        Assert.Equal(10, System.Math.Abs(Mathf(chapter.eulerAngles.z)), 2);
+        Assert.Equal(10, System.Math.Abs(Signed(chapter.eulerAngles.z)), 2);
         Assert.Contains(Find<AudioSource>().gameObject.GetComponents<AudioSource>(), s => s.clip.name == "hover" && s.isPlaying);
 
         Host.Hover("intro");
         Host.Wait(0.5f);
-        Assert.Equal(0, Mathf(chapter.eulerAngles.z), 2);
+        Assert.Equal(0, Signed(chapter.eulerAngles.z), 2);
     }
 
-    static float Mathf(float angle) => angle > 180 ? angle - 360 : angle;
+    static float Signed(float angle) => angle > 180 ? angle - 360 : angle;
 
     [Fact]
     public void FreeChapterPlaysItsIntroMovieThenItsGame()

@@ -10,8 +10,6 @@ using Xunit;
 /// <summary>The EduUtils rules that the games rest on.</summary>
 public class RuleTests : World
 {
-    static void Frames(int count) { for (int i = 0; i < count; i++) Engine.Tick(1f / 30); }
-
     [Fact]
     public void RandomizerDrawsEachNumberOnceARoundAndRestartsOnlyWhenAllowed()
     {
@@ -51,7 +49,7 @@ public class RuleTests : World
         screen.FadeEvent += (target, state) => seen.Add((state, overlay.color.a));
         Assert.Equal(0, overlay.color.a);
         screen.FadeInOut(0.4f, 0.7f);
-        Frames(60);
+        Host.Frames(60);
         Assert.Equal(new[] { FadeState.FADEIN, FadeState.FADED, FadeState.FADED_OUT, FadeState.AFTER_FADE_OUT, FadeState.INVISIBLE }, seen.Select(s => s.Item1));
         Assert.All(seen.Take(4), s => Assert.Equal(1, s.Item2, 3));
         Assert.Equal(0, seen[4].Item2, 3);
@@ -69,7 +67,7 @@ public class RuleTests : World
     static void Mouse(GameObject over, bool held)
     {
         Input.SetMouse(Camera.main.WorldToScreenPoint(over.transform.position), held);
-        Frames(1);
+        Host.Frames(1);
     }
 
     [Fact]
