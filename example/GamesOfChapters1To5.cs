@@ -136,7 +136,7 @@ public static partial class Scenes
         {
             var zone = g.mapColoredMapZones[i] = Image("zone" + i, null, -3 + (i % 4) * 2.5f, 2 - (i / 4) * 3, 2, 2, true).AddComponent<ColoredMapZones>();
             zone.mapColorsEnum = (MapColorsEnum)(i * 3 % 7);
-            zone.coloredSprite = Sprite.Create(new Texture2D(200, 200), new Rect(0, 0, 200, 200), new Vector2(0.5f, 0.5f));
+            zone.coloredSprite = Blank(2, 2);
             zone.coloredSprite.name = "coloured";
             g.mapForms[i] = Seq("mapForm", zone.transform, 0, 0, forms);
         }
@@ -185,7 +185,7 @@ public static partial class Scenes
             {
                 var part = Image(shape.Key + (i + 1), g.form.transform.GetChild(f), -3 + i * 3, 0, 2, 2, true).AddComponent<ColoredForm>();
                 part.colorsEnum = colour;
-                part.coloredSprite = Sprite.Create(new Texture2D(200, 200), new Rect(0, 0, 200, 200), new Vector2(0.5f, 0.5f));
+                part.coloredSprite = Blank(2, 2);
                 part.coloredSprite.name = "coloured";
                 return part;
             }).ToArray();

@@ -34,11 +34,14 @@ public static partial class Scenes
         return go;
     }
 
+    /// <summary>A blank sprite of w by h units.</summary>
+    static Sprite Blank(float w, float h) => Sprite.Create(new Texture2D((int)(w * 100), (int)(h * 100)), new Rect(0, 0, w * 100, h * 100), new Vector2(0.5f, 0.5f));
+
     /// <summary>An object with a blank sprite of w by h units, and a collider when it is clicked.</summary>
     public static GameObject Image(string name, Transform parent = null, float x = 0, float y = 0, float w = 1, float h = 1, bool clickable = false)
     {
         var go = Obj(name, parent, x, y);
-        go.AddComponent<SpriteRenderer>().sprite = Sprite.Create(new Texture2D((int)(w * 100), (int)(h * 100)), new Rect(0, 0, w * 100, h * 100), new Vector2(0.5f, 0.5f));
+        go.AddComponent<SpriteRenderer>().sprite = Blank(w, h);
         if (clickable) go.AddComponent<BoxCollider2D>().size = new Vector2(w, h);
         return go;
     }
